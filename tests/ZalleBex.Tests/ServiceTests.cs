@@ -1,0 +1,190 @@
+using System;
+using System.Configuration.Install;
+using System.IO;
+using System.Linq;
+using System.ServiceProcess;
+using System.Threading;
+using Xunit;
+
+namespace ZalleBex.Tests
+{
+    /// <summary>
+    /// Each job of the service, reached through OnStart, the Refresco timer and OnStop against the
+    /// stand-ins; the sample devices are 0431350001 (6 elements), 0431350002 (5, Battery without
+    /// max and min), 0431350003 (3) and 0431359999 (1, no location).
+    /// </summary>
+    [Collection("Service")]
+    public class ServiceTests
+    {
+        readonly StandIns standIns;
+
+        public ServiceTests(StandIns standIns)
+        {
+            this.standIns = standIns;
+        }
+
+        [Fact]
+        public void Start_logs_the_masked_connection_creates_Sensors_and_starts_the_timer()
+        {
+            standIns.NewDatabaseServer();
+            int before = standIns.Entries().Count;
+            iZalleBex service = standIns.Start();
+
+            var entries = standIns.Entries().Skip(before).ToList();
+            Assert.Contains(entries, e => e.Contains("Start ZalleBex"));
+            Assert.Contains(entries, e => e.StartsWith("Conexión") && e.Contains("Password=***"));
+            Assert.DoesNotContain(entries, e => e.Contains(StandIns.SqlPassword));
+            Assert.Single(standIns.Rows("SELECT database_id FROM sys.databases WHERE name = 'Sensors'"));
+            Assert.True(service.Refresco.Enabled);
+        }
+
+        [Fact]
+        public void Start_without_a_database_server_logs_it_and_never_starts_the_timer()
+        {
+            standIns.UseDatabaseServer(StandIns.FreePort());
+            int before = standIns.Entries().Count;
+            iZalleBex service = standIns.Start();
+
+            Assert.Contains(standIns.Entries().Skip(before), e => e.StartsWith("No existe base de datos Sensors"));
+            Assert.False(service.Refresco.Enabled);
+        }
+
+        [Fact]
+        public void Tables_stand_after_the_start_and_a_second_start_adds_none()
+        {
+            standIns.NewDatabaseServer();
+            standIns.Start();
+            var tables = standIns.Rows("SELECT table_name FROM INFORMATION_SCHEMA.TABLES").Select(r => (string)r[0]).OrderBy(t => t).ToList();
+            standIns.Start();
+
+            Assert.Equal(new[] { "cartridges", "communcationsinfo", "elements", "ListAllDevices", "ListAllElements", "location",
+                "nextconfiguration", "ReadInformation", "readInformationElement", "REGISTROS", "status" }.OrderBy(t => t), tables);
+            Assert.Equal(tables, standIns.Rows("SELECT table_name FROM INFORMATION_SCHEMA.TABLES").Select(r => (string)r[0]).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void Devices_are_cleared_and_refilled_leaving_out_the_one_without_location()
+        {
+            standIns.NewDatabaseServer();
+            standIns.Start();
+            standIns.Rows("INSERT INTO ListAllDevices (serial_number, tag) VALUES ('viejo', 'viejo')");
+            standIns.Start();
+
+            var devices = standIns.Rows("SELECT serial_number, tag, status, locationlatitude, locationlongitude FROM ListAllDevices ORDER BY serial_number");
+            Assert.Equal(new[] { "0431350001", "0431350002", "0431350003" }, devices.Select(d => (string)d[0]));
+            Assert.Equal(new object[] { "0431350002", "Estacion Puerto", 2, 43.34112, -3.01005 }, devices[1]);
+        }
+
+        [Fact]
+        public void Wrong_credentials_write_nothing_and_are_logged()
+        {
+            standIns.NewDatabaseServer();
+            standIns.StartCloud("otro", "otra");
+            try
+            {
+                int before = standIns.Entries().Count;
+                standIns.Start();
+
+                Assert.Contains(standIns.Entries().Skip(before), e => e.StartsWith("Refresh, no obtivimos respuesta"));
+                foreach (string table in new[] { "ListAllDevices", "ListAllElements", "elements", "REGISTROS" })
+                    Assert.Equal(0, standIns.Rows("SELECT count(*) FROM " + table)[0][0]);
+            }
+            finally
+            {
+                standIns.StartCloud(StandIns.User, StandIns.Password);
+            }
+        }
+
+        [Fact]
+        public void Element_settings_are_a_row_per_device_and_tag_updated_by_a_second_start()
+        {
+            standIns.NewDatabaseServer();
+            standIns.Start();
+            string devices = File.ReadAllText(standIns.DevicesFile);
+            File.WriteAllText(standIns.DevicesFile, devices.Replace("\"hPa\"", "\"mbar\""));
+            try
+            {
+                standIns.Start();
+            }
+            finally
+            {
+                File.WriteAllText(standIns.DevicesFile, devices);
+            }
+
+            var rows = standIns.Rows("SELECT serial_number, tag, unit, [max], [min], x1, sampling_period FROM ListAllElements");
+            Assert.Equal(15, rows.Count);
+            Assert.Equal(15, rows.Select(r => r[0] + "/" + r[1]).Distinct().Count());
+            Assert.Equal(new object[] { "0431350001", "Pressure", "mbar", 1100.0, 900.0, 1, 60 }, rows.Single(r => (string)r[1] == "Pressure"));
+            Assert.Equal(new object[] { "0431350002", "Battery", "V", null, null, 1, 60 }, rows.Single(r => (string)r[0] == "0431350002" && (string)r[1] == "Battery"));
+        }
+
+        [Fact]
+        public void Elements_are_a_row_per_device_and_element_of_the_last_listing()
+        {
+            standIns.NewDatabaseServer();
+            standIns.Start();
+
+            var rows = standIns.Rows("SELECT serial_number, elements FROM elements ORDER BY ID");
+            Assert.Equal(15, rows.Count);
+            Assert.Equal(new[] { "Temp", "Humidity ext", "PM2.5", "PM10", "Pressure", "NO2 GCc" }, rows.Where(r => (string)r[0] == "0431350001").Select(r => (string)r[1]));
+            Assert.Equal(new object[] { "0431359999", "Temp" }, rows.Last());
+        }
+
+        [Fact]
+        public void Readings_are_a_row_per_device_with_more_than_four_elements()
+        {
+            standIns.NewDatabaseServer();
+            standIns.Start();
+
+            var rows = standIns.Rows("SELECT Serial_number, Sensor, Temp, Humidity_ext, PM2_5, PM10, Pressure, NO2_GCc, Saved FROM REGISTROS ORDER BY ID");
+            Assert.Equal(new[] { "0431350001", "0431350002" }, rows.Select(r => (string)r[0]));
+            Assert.Equal(new object[] { "0431350001", 1, 18.46, 64.2, 11.33, 19.87, 1013.25, 27.01 }, rows[0].Take(8));
+            Assert.True(DateTime.Now - DateTime.Parse((string)rows[0][8]) < TimeSpan.FromMinutes(5));
+            Assert.Equal(new object[] { 2, 16.2, 4.01, 8.75, 55.56, 3.91 },
+                standIns.Rows("SELECT Sensor, Temp_ext, PM1, PM4, O3_GCc, Battery FROM REGISTROS WHERE Serial_number = '0431350002'")[0]);
+        }
+
+        [Fact]
+        public void Refresco_takes_a_reading_after_minutos_ticks_and_starts_again()
+        {
+            standIns.NewDatabaseServer();
+            StandIns.Minutos = 2;
+            try
+            {
+                iZalleBex service = standIns.Start();
+                Assert.Equal(2, standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0]);
+                service.Refresco.Interval = 300;
+                for (int i = 0; i < 100 && (int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] < 4; i++)
+                    Thread.Sleep(200);
+
+                Assert.Equal(4, standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0]);
+                Assert.True(service.Refresco.Enabled);
+            }
+            finally
+            {
+                StandIns.Minutos = 15;
+            }
+        }
+
+        [Fact]
+        public void Stop_is_logged()
+        {
+            var service = new iZalleBex();
+            int before = standIns.Entries().Count;
+            StandIns.Invoke(service, "OnStop", new object[0]);
+
+            Assert.Contains(standIns.Entries().Skip(before), e => e.StartsWith(" Stop ZalleBex"));
+        }
+
+        [Fact]
+        public void Installer_installs_the_service_by_its_own_name_as_LocalSystem()
+        {
+            Installer installer = new ProjectInstaller();
+
+            Assert.True(((System.ComponentModel.RunInstallerAttribute)Attribute.GetCustomAttribute(typeof(ProjectInstaller), typeof(System.ComponentModel.RunInstallerAttribute))).RunInstaller);
+            Assert.Equal(new iZalleBex().ServiceName, installer.Installers.OfType<ServiceInstaller>().Single().ServiceName);
+            Assert.Equal("TORDABEX_Kunak", installer.Installers.OfType<ServiceInstaller>().Single().ServiceName);
+            Assert.Equal(ServiceAccount.LocalSystem, installer.Installers.OfType<ServiceProcessInstaller>().Single().Account);
+        }
+    }
+}
