@@ -7,8 +7,8 @@ using System.Reflection;
 namespace ZalleBex
 {
     /// <summary>
-    /// Static wrappers over the platform's REST API. Each call builds its own client against a
-    /// fixed host, so url_prefix is accepted but never used to choose the address.
+    /// Static wrappers over the platform's REST API. Each call builds its own client against
+    /// url_prefix, the platform's address.
     /// </summary>
     class Kunakcomm
     {
@@ -22,7 +22,7 @@ namespace ZalleBex
             {
                 // MaxTimeout of -1 means the request has no client-side timeout. A stalled server
                 // therefore blocks the calling thread until the connection itself fails.
-                var options = new RestClientOptions("https://kunakcloud.com")
+                var options = new RestClientOptions(url_prefix)
                 {
                     MaxTimeout = -1,
                 };
@@ -49,7 +49,7 @@ namespace ZalleBex
         /// </summary>
         public static void ReadInformation( string url_prefix, string device_id, string user_id, string password)
         {
-            var options = new RestClientOptions("https://kunakcloud.com")
+            var options = new RestClientOptions(url_prefix)
             {
                 MaxTimeout = -1,
             };
@@ -97,7 +97,7 @@ namespace ZalleBex
         {
             try
             {
-                var options = new RestClientOptions("https://kunakcloud.com")
+                var options = new RestClientOptions(url_prefix)
                 {
                     MaxTimeout = -1,
                 };
@@ -122,7 +122,7 @@ namespace ZalleBex
         {
             try
             {
-                var options = new RestClientOptions("https://kunakcloud.com")
+                var options = new RestClientOptions(url_prefix)
                 {
                     MaxTimeout = -1,
                 };
@@ -147,7 +147,7 @@ namespace ZalleBex
         {
             try
             {
-                var options = new RestClientOptions("https://kunakcloud.com")
+                var options = new RestClientOptions(url_prefix)
                 {
                     MaxTimeout = -1,
                 };
