@@ -61,10 +61,6 @@ namespace ZalleBex
         }
         protected override void OnStart(string[] args)
         {
-            // Debugger.Launch prompts to attach a debugger on every start. When nobody attaches,
-            // OnStart waits for that prompt to be answered.
-            Debugger.Launch();
-
             start();
         }
         protected override void OnStop()
