@@ -82,18 +82,27 @@ namespace SqlServerStandIn
                     // login's database.
                     if ((status & 0x08) != 0 && db != null)
                         Use(loginDatabase);
-                    switch (type)
+                    byte[] answer;
+                    try
                     {
-                        case 0x12: Send(PreLogin()); break;
-                        case 0x10: if (!Login(data)) return; break;
-                        case 0x01:
-                            int headers = BitConverter.ToInt32(data, 0);
-                            Send(Execute(Encoding.Unicode.GetString(data, headers, data.Length - headers), new List<KeyValuePair<string, object>>(), false));
-                            break;
-                        case 0x03: Send(Rpc(data)); break;
-                        case 0x06: Send(Done(DoneToken, DoneAttention, 0, 0)); break;
-                        default: Send(Failure(50000, "Unsupported TDS message " + type, DoneToken)); break;
+                        switch (type)
+                        {
+                            case 0x12: answer = PreLogin(); break;
+                            case 0x10: if (!Login(data)) return; continue;
+                            case 0x01:
+                                int headers = BitConverter.ToInt32(data, 0);
+                                answer = Execute(Encoding.Unicode.GetString(data, headers, data.Length - headers), new List<KeyValuePair<string, object>>(), false);
+                                break;
+                            case 0x03: answer = Rpc(data); break;
+                            case 0x06: answer = Done(DoneToken, DoneAttention, 0, 0); break;
+                            default: throw new NotSupportedException("TDS message " + type);
+                        }
                     }
+                    catch (Exception e) when (!(e is IOException))
+                    {
+                        answer = Failure(50000, e.Message, DoneToken);
+                    }
+                    Send(answer);
                 }
             }
             catch (EndOfStreamException) { }
@@ -372,7 +381,7 @@ namespace SqlServerStandIn
                 {
                     using (SqliteCommand command = db.CreateCommand())
                     {
-                        command.CommandText = Translate(sql);
+                        command.CommandText = Translate(sql, command);
                         foreach (var parameter in parameters)
                             command.Parameters.AddWithValue(parameter.Key, parameter.Value);
                         using (SqliteDataReader reader = command.ExecuteReader())
@@ -478,14 +487,22 @@ namespace SqlServerStandIn
         /// the [dbo]. prefix, IDENTITY(1,1) as an autoincrementing key, CLUSTERED, index options
         /// and filegroups. Names compare regardless of case, as under SQL Server's collation.
         /// </summary>
-        string Translate(string sql)
+        string Translate(string sql, SqliteCommand command)
         {
             sql = Regex.Replace(sql, @"\bINFORMATION_SCHEMA\.TABLES\b", m =>
-                "(SELECT name COLLATE NOCASE AS table_name, 'dbo' AS table_schema, " + Quote(loginDatabase) +
-                " AS table_catalog FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%')", RegexOptions.IgnoreCase);
+            {
+                command.Parameters.AddWithValue("@stand_in_catalog", loginDatabase);
+                return "(SELECT name COLLATE NOCASE AS table_name, 'dbo' AS table_schema, @stand_in_catalog AS table_catalog" +
+                    " FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%')";
+            }, RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bsys\.databases\b", m =>
-                "(SELECT column1 AS database_id, column2 COLLATE NOCASE AS name FROM (VALUES " +
-                string.Join(", ", Program.Databases().Select((name, i) => "(" + (i + 1) + ", " + Quote(name) + ")")) + "))", RegexOptions.IgnoreCase);
+            {
+                List<string> names = Program.Databases();
+                for (int i = 0; i < names.Count; i++)
+                    command.Parameters.AddWithValue("@stand_in_database" + i, names[i]);
+                return "(SELECT column1 AS database_id, column2 COLLATE NOCASE AS name FROM (VALUES " +
+                    string.Join(", ", names.Select((name, i) => "(" + (i + 1) + ", @stand_in_database" + i + ")")) + "))";
+            }, RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\[dbo\]\.", "", RegexOptions.IgnoreCase);
             if (Regex.IsMatch(sql, @"\bIDENTITY\s*\(\s*1\s*,\s*1\s*\)", RegexOptions.IgnoreCase))
             {
@@ -495,11 +512,6 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"\bCLUSTERED\b", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bWITH\s*\([^)]*\)", "", RegexOptions.IgnoreCase);
             return Regex.Replace(sql, @"\bON\s*\[PRIMARY\]", "", RegexOptions.IgnoreCase);
-        }
-
-        static string Quote(string text)
-        {
-            return "'" + text.Replace("'", "''") + "'";
         }
     }
 }
