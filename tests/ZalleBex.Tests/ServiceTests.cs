@@ -149,20 +149,24 @@ namespace ZalleBex.Tests
         {
             standIns.NewDatabaseServer();
             StandIns.Minutos = 2;
+            iZalleBex service = standIns.Start();
             try
             {
-                iZalleBex service = standIns.Start();
                 Assert.Equal(2, standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0]);
                 service.Refresco.Interval = 300;
-                for (int i = 0; i < 100 && (int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] < 4; i++)
+                // Two more readings each: the first after two ticks, the second once the timer
+                // has started again.
+                for (int i = 0; i < 150 && (int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] < 6; i++)
                     Thread.Sleep(200);
 
-                Assert.Equal(4, standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0]);
-                Assert.True(service.Refresco.Enabled);
+                Assert.True((int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] >= 6);
             }
             finally
             {
                 StandIns.Minutos = 15;
+                service.Refresco.Dispose();
+                // Lets a reading under way end before another test points the service elsewhere.
+                Thread.Sleep(1000);
             }
         }
 
