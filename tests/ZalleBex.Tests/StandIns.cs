@@ -172,8 +172,13 @@ namespace ZalleBex.Tests
         public void Dispose()
         {
             foreach (iZalleBex service in services) service.Refresco.Dispose();
-            foreach (Process process in processes.Where(p => !p.HasExited)) process.Kill();
+            foreach (Process process in processes.Where(p => !p.HasExited))
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
             SqlConnection.ClearAllPools();
+            Directory.Delete(Work, true);
         }
     }
 }
