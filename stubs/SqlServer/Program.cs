@@ -105,7 +105,6 @@ namespace SqlServerStandIn
                     Send(answer);
                 }
             }
-            catch (EndOfStreamException) { }
             catch (IOException) { }
             finally
             {
@@ -373,7 +372,7 @@ namespace SqlServerStandIn
                 if (create.Success)
                 {
                     string name = create.Groups[1].Value.Replace("]]", "]");
-                    if (Program.FindDatabase(name) != null || Path.GetFileName(name) != name)
+                    if (Program.FindDatabase(name) != null)
                         throw new InvalidOperationException("Database '" + name + "' already exists. Choose a different database name.");
                     File.WriteAllBytes(Path.Combine(Program.Folder, name + ".db"), new byte[0]);
                 }
