@@ -56,6 +56,7 @@ namespace SqlServerStandIn
         const int PacketSize = 4096;
         // SQL_Latin1_General_CP1_CI_AS: LCID 0x0409, flags 0x00D0, sort id 52.
         static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        static readonly Regex Identity = new Regex(@"\bIDENTITY\s*\(\s*1\s*,\s*1\s*\)", RegexOptions.IgnoreCase);
         static readonly Regex CreateDatabase = new Regex(@"^\s*CREATE\s+DATABASE\s+\[((?:[^\]]|\]\])+)\]\s*;?\s*$", RegexOptions.IgnoreCase);
 
         readonly TcpClient client;
@@ -75,13 +76,10 @@ namespace SqlServerStandIn
             {
                 while (true)
                 {
-                    byte status;
+                    // A pooled connection comes back with the reset flag in the header; nothing
+                    // is to reset, as a session never leaves its login's database.
                     byte[] data;
-                    byte type = Receive(out data, out status);
-                    // A pooled connection comes back with the reset flag: it starts again in the
-                    // login's database.
-                    if ((status & 0x08) != 0 && db != null)
-                        Use(loginDatabase);
+                    byte type = Receive(out data);
                     byte[] answer;
                     try
                     {
@@ -113,23 +111,19 @@ namespace SqlServerStandIn
             }
         }
 
-        byte Receive(out byte[] data, out byte status)
+        byte Receive(out byte[] data)
         {
             var message = new MemoryStream();
-            byte type, first = 0;
-            bool start = true;
+            byte type;
             while (true)
             {
                 byte[] header = ReadExactly(8);
                 type = header[0];
-                if (start) first = header[1];
-                start = false;
                 int length = (header[2] << 8) | header[3];
                 message.Write(ReadExactly(length - 8));
                 if ((header[1] & 0x01) != 0) break;
             }
             data = message.ToArray();
-            status = first;
             return type;
         }
 
@@ -193,7 +187,8 @@ namespace SqlServerStandIn
                 return false;
             }
             loginDatabase = database;
-            Use(database);
+            db = new SqliteConnection("Data Source=" + Program.FindDatabase(database));
+            db.Open();
             var w = new BinaryWriter(new MemoryStream());
             EnvChange(w, 1, BVarChar(database), BVarChar("master"));
             EnvChange(w, 7, new[] { (byte)Collation.Length }.Concat(Collation).ToArray(), new byte[] { 0 });
@@ -208,13 +203,6 @@ namespace SqlServerStandIn
             w.Write(Done(DoneToken, 0, 0, 0));
             Send(((MemoryStream)w.BaseStream).ToArray());
             return true;
-        }
-
-        void Use(string database)
-        {
-            db?.Dispose();
-            db = new SqliteConnection("Data Source=" + Program.FindDatabase(database));
-            db.Open();
         }
 
         static void EnvChange(BinaryWriter w, byte type, byte[] newValue, byte[] oldValue)
@@ -503,9 +491,9 @@ namespace SqlServerStandIn
                     string.Join(", ", names.Select((name, i) => "(" + (i + 1) + ", @stand_in_database" + i + ")")) + "))";
             }, RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\[dbo\]\.", "", RegexOptions.IgnoreCase);
-            if (Regex.IsMatch(sql, @"\bIDENTITY\s*\(\s*1\s*,\s*1\s*\)", RegexOptions.IgnoreCase))
+            if (Identity.IsMatch(sql))
             {
-                sql = Regex.Replace(sql, @"\bIDENTITY\s*\(\s*1\s*,\s*1\s*\)", "PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
+                sql = Identity.Replace(sql, "PRIMARY KEY AUTOINCREMENT");
                 sql = Regex.Replace(sql, @",\s*PRIMARY\s+KEY\s+CLUSTERED\s*\([^)]*\)", " ", RegexOptions.IgnoreCase);
             }
             sql = Regex.Replace(sql, @"\bCLUSTERED\b", "", RegexOptions.IgnoreCase);

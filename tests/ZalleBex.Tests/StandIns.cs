@@ -113,18 +113,17 @@ namespace ZalleBex.Tests
         /// A new SQL Server stand-in with an empty data folder, which the service's ConnectionSql
         /// then names.
         /// </summary>
-        public string NewDatabaseServer()
+        public void NewDatabaseServer()
         {
             int port = FreePort();
             Stub("SqlServer", port, "\"" + Path.Combine(Work, "sql" + port) + "\"");
-            return UseDatabaseServer(port);
+            UseDatabaseServer(port);
         }
 
-        public string UseDatabaseServer(int port)
+        public void UseDatabaseServer(int port)
         {
             ConnectionString = "Data Source=127.0.0.1," + port + ";Initial Catalog=Sensors;User ID=zallebex;Password=" + SqlPassword + ";Connect Timeout=5";
             Settings["ConnectionSql"] = ConnectionString;
-            return ConnectionString;
         }
 
         /// <summary>
