@@ -57,7 +57,6 @@ namespace ZalleBex
             var request = new RestRequest("/openAPIv0/v1/rest/devices/"+device_id+"/info", Method.Get);
             string encoded = Convert.ToBase64String(Encoding.ASCII.GetBytes(user_id + ":" + password));
             request.AddHeader("Authorization", "Basic " + encoded);
-            request.AddHeader("Authorization", "Basic " + encoded);
             RestResponse response = client.Execute(request);
             Console.WriteLine(response.Content);
             readinformationSD data = JsonConvert.DeserializeObject<readinformationSD>(response.Content);

@@ -115,9 +115,7 @@ namespace ZalleBex
                 Refresh();
             }
 
-            // Resetting to the configured string undoes the catalog rewrite done in tablas. Later
-            // timer work therefore uses the configured catalog.
-            ConnectionString = ZalleBex.Properties.Settings.Default.ConnectionSql;
+            // Later timer work keeps the Sensors catalog that tablas chose.
             Refresco.Enabled = true;
             Refresco.Start();
         }
@@ -292,9 +290,14 @@ namespace ZalleBex
                 string values1 = string.Empty;
                 List<Queries> queries = new List<Queries>();
                 List<Queries> queriesb = new List<Queries>();
-                // ID starts at 0 here, unlike elements() where it starts at 1. It only numbers
-                // rows inserted in this run.
+                // ID goes on after the highest ID stored (0 for an empty table), so a row inserted
+                // on a later start does not take the ID of an existing one.
                 int ID = 0;
+                using (SqlConnection cn = new SqlConnection(ConnectionString))
+                {
+                    cn.Open();
+                    ID = Convert.ToInt32(new SqlCommand("SELECT COALESCE(MAX(ID) + 1, 0) FROM ListAllElements", cn).ExecuteScalar());
+                }
 
                 foreach (listalldevices device in respuesta)
                 {
@@ -533,6 +536,7 @@ namespace ZalleBex
                     catch (Exception ex)
                     {
                         eventLogZalleBex.WriteEntry(string.Format("Refresh {0} ZalleBex  {1}.. {2}", ex, DateTime.Now.ToString(), ex), EventLogEntryType.Warning, 13);
+                        clave = "Insert INTO REGISTROS (Serial_Number, Saved, Sensor, ";
                     }
                 }
 

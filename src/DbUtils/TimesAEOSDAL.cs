@@ -1,11 +1,12 @@
 namespace ZalleBex.DbUtils
 {
     /// <summary>
-    /// Carries no members.
+    /// One profile of CLOUDTIMEAEOS: its PROFILEID and PROFILEDESCRIPTION.
     /// </summary>
     public class PresenceProfiles
     {
-        
+        public long ProfileId { get; set; }
+        public string ProfileDescription { get; set; }
 
         public PresenceProfiles()
         {

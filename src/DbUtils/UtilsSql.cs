@@ -140,12 +140,14 @@ namespace ZalleBex.DbUtils
 
                     cmd.Prepare();
 
-                    SqlDataReader reader = cmd.ExecuteReader();
-                    while (reader.Read()) // read the result set
+                    using (SqlDataReader reader = cmd.ExecuteReader())
                     {
-                        resultList.Add(reader[0].ToString());
+                        while (reader.Read()) // read the result set
+                        {
+                            resultList.Add(reader[0].ToString());
+                        }
+                        reader.Close(); // close the reader
                     }
-                    reader.Close(); // close the reader
                 }
                 return resultList;
             }
@@ -386,15 +388,17 @@ namespace ZalleBex.DbUtils
                 try
                 {
                     cmd.Parameters.AddWithValue("@ID", result);
+                    cmd.Parameters.AddWithValue("@PROFILEID", datos.ProfileId);
+                    cmd.Parameters.AddWithValue("@PROFILEDESCRIPTION", (object)datos.ProfileDescription ?? DBNull.Value);
                     cmd.Parameters.AddWithValue("@TEMPLATEID", DBNull.Value);
                     cmd.Parameters.AddWithValue("@TEMPLATEDESCRIPTION", DBNull.Value);
                     cmd.Parameters.AddWithValue("@STATUSTIME", DateTime.Now);
-                    // Any failure of the insert is swallowed.
+                    // A failure of the insert reaches the caller.
                     var val = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 catch (Exception ex)
                 {
-
+                    throw;
                 }
             }
         }
@@ -405,17 +409,19 @@ namespace ZalleBex.DbUtils
 
             SqlCommand command2 = new SqlCommand();
             command2.Connection = connection;
+            command2.CommandText = string.Format(defintionsDatabase.updatesdatas, datos.ProfileId);
 
             using (SqlCommand cmd = command2)
             {
                 try
                 {
+                    cmd.Parameters.AddWithValue("@PROFILEDESCRIPTION", (object)datos.ProfileDescription ?? DBNull.Value);
                     cmd.Parameters.AddWithValue("@STATUSTIME", DateTime.Now);
                     var val = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 catch (Exception ex)
                 {
-
+                    throw;
                 }
             }
         }
@@ -429,6 +435,7 @@ namespace ZalleBex.DbUtils
             int result;
             SqlCommand command = new SqlCommand();
             command.Connection = connection;
+            command.CommandText = string.Format(defintionsDatabase.updatesTemplate, datos.ProfileId);
 
             using (SqlCommand cmd = command)
             {
@@ -449,7 +456,7 @@ namespace ZalleBex.DbUtils
                 }
                 catch (Exception ex)
                 {
-
+                    throw;
                 }
             }
         }

@@ -1,10 +1,14 @@
 using System;
 using System.Configuration.Install;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using ZalleBex.DbUtils;
 
 namespace ZalleBex.Tests
 {
@@ -96,12 +100,17 @@ namespace ZalleBex.Tests
         }
 
         [Fact]
-        public void Element_settings_are_a_row_per_device_and_tag_updated_by_a_second_start()
+        public void Element_settings_are_a_row_per_device_and_tag_updated_or_added_by_a_second_start()
         {
             standIns.NewDatabaseServer();
             standIns.Start();
             string devices = File.ReadAllText(standIns.DevicesFile);
-            File.WriteAllText(standIns.DevicesFile, devices.Replace("\"hPa\"", "\"mbar\""));
+            // The second listing changes a unit and gives 0431350001 a new element.
+            var changed = JArray.Parse(devices.Replace("\"hPa\"", "\"mbar\""));
+            var added = (JObject)changed[0]["elements"][0].DeepClone();
+            added["tag"] = "CO2 GCc";
+            ((JArray)changed[0]["elements"]).Add(added);
+            File.WriteAllText(standIns.DevicesFile, changed.ToString());
             try
             {
                 standIns.Start();
@@ -112,9 +121,10 @@ namespace ZalleBex.Tests
             }
 
             var rows = standIns.Rows("SELECT serial_number, tag, unit, [max], [min], x1, sampling_period FROM ListAllElements");
-            Assert.Equal(15, rows.Count);
-            Assert.Equal(15, rows.Select(r => r[0] + "/" + r[1]).Distinct().Count());
+            Assert.Equal(16, rows.Count);
+            Assert.Equal(16, rows.Select(r => r[0] + "/" + r[1]).Distinct().Count());
             Assert.Equal(new object[] { "0431350001", "Pressure", "mbar", 1100.0, 900.0, 1, 60 }, rows.Single(r => (string)r[1] == "Pressure"));
+            Assert.Equal(new object[] { "0431350001", "CO2 GCc", "ºC", 60.0, -20.0, 1, 60 }, rows.Single(r => (string)r[1] == "CO2 GCc"));
             Assert.Equal(new object[] { "0431350002", "Battery", "V", null, null, 1, 60 }, rows.Single(r => (string)r[0] == "0431350002" && (string)r[1] == "Battery"));
         }
 
@@ -145,21 +155,25 @@ namespace ZalleBex.Tests
         }
 
         [Fact]
-        public void Refresco_takes_a_reading_after_minutos_ticks_and_starts_again()
+        public void Refresco_takes_a_reading_after_minutos_ticks_and_starts_again_in_Sensors()
         {
             standIns.NewDatabaseServer();
+            standIns.Start();
+            standIns.Rows("CREATE DATABASE [Surveillance]");
+            // A configured catalog Surveillance, which tablas turns into Sensors for the readings.
+            StandIns.ConnectionSql = standIns.ConnectionString.Replace("Catalog=Sensors", "Catalog=Surveillance");
             StandIns.Minutos = 2;
             iZalleBex service = standIns.Start();
             try
             {
-                Assert.Equal(2, standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0]);
+                Assert.Equal(4, standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0]);
                 service.Refresco.Interval = 300;
                 // Two more readings each: the first after two ticks, the second once the timer
                 // has started again.
-                for (int i = 0; i < 150 && (int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] < 6; i++)
+                for (int i = 0; i < 150 && (int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] < 8; i++)
                     Thread.Sleep(200);
 
-                Assert.True((int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] >= 6);
+                Assert.True((int)standIns.Rows("SELECT count(*) FROM REGISTROS")[0][0] >= 8);
             }
             finally
             {
@@ -167,6 +181,34 @@ namespace ZalleBex.Tests
                 service.Refresco.Dispose();
                 // Lets a reading under way end before another test points the service elsewhere.
                 Thread.Sleep(1000);
+            }
+        }
+
+        [Fact]
+        public void Profiles_are_inserted_renamed_and_given_a_template_and_a_failed_insert_throws()
+        {
+            standIns.NewDatabaseServer();
+            Assembly service = typeof(iZalleBex).Assembly;
+            using (var master = new SqlConnection(standIns.ConnectionString.Replace("Catalog=Sensors", "Catalog=master")))
+            {
+                master.Open();
+                new SqlCommand("CREATE DATABASE [Sensors]", master).ExecuteNonQuery();
+            }
+            standIns.Rows((string)service.GetType("ZalleBex.DbUtils.defintionsDatabase").GetField("CreateTable").GetValue(null));
+            Func<string, object[], object> call = (method, arguments) => service.GetType("ZalleBex.DbUtils.UtilsSql").GetMethod(method).Invoke(null, arguments);
+            using (var connection = new SqlConnection(standIns.ConnectionString))
+            {
+                connection.Open();
+                call("insert", new object[] { new PresenceProfiles { ProfileId = 7, ProfileDescription = "Oficina" }, connection });
+                call("insert", new object[] { new PresenceProfiles { ProfileId = 8, ProfileDescription = "Taller" }, connection });
+                call("updateProfile", new object[] { new PresenceProfiles { ProfileId = 7, ProfileDescription = "Oficina central" }, connection });
+                call("updateTemplate", new object[] { 3L, "Turno de tarde", new PresenceProfiles { ProfileId = 8 }, connection });
+
+                Assert.Equal(new[] { "1|7|Oficina central||", "2|8|Taller|3|Turno de tarde" },
+                    standIns.Rows("SELECT ID, PROFILEID, PROFILEDESCRIPTION, TEMPLATEID, TEMPLATEDESCRIPTION FROM CLOUDTIMEAEOS ORDER BY ID").Select(r => string.Join("|", r)));
+                standIns.Rows("ALTER TABLE CLOUDTIMEAEOS DROP COLUMN TEMPLATEDESCRIPTION");
+                var failure = Assert.Throws<TargetInvocationException>(() => call("insert", new object[] { new PresenceProfiles { ProfileId = 9 }, connection }));
+                Assert.IsType<SqlException>(failure.InnerException);
             }
         }
 

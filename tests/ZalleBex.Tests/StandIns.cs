@@ -67,6 +67,11 @@ namespace ZalleBex.Tests
             set { Settings["minutos"] = value; }
         }
 
+        public static string ConnectionSql
+        {
+            set { Settings["ConnectionSql"] = value; }
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
