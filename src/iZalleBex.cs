@@ -5,9 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.ServiceProcess;
 using System.Timers;
-using System.Collections.Generic;
 using Newtonsoft.Json;
-using System.Timers;
 using ZalleBex.DbUtils;
 using System.Data.SqlClient;
 using ZalleBex.Properties;
@@ -29,7 +27,7 @@ namespace ZalleBex
         private static int number = 1000;
         private static string url_prefix = Settings.Default.Url_prefix;
         private static string url = Settings.Default.Url;
-        private static string ConnectionString = ZalleBex.Properties.Settings.Default.ConnectionSql;
+        private static string ConnectionString = Settings.Default.ConnectionSql;
         private static string device_id;
         private static string element_id;
         private static string start_ts;
@@ -97,10 +95,10 @@ namespace ZalleBex
             // this interval.
             Refresco.Interval = 60000; // 60 seconds default interval
             Refresco.Elapsed += Refresco_Tick;
-            minutos = ZalleBex.Properties.Settings.Default.minutos;
+            minutos = Settings.Default.minutos;
             // tablas rewrites ConnectionString to point at the Sensors catalog. Reloading it here
             // means the logged and checked string is the configured one.
-            ConnectionString = ZalleBex.Properties.Settings.Default.ConnectionSql;
+            ConnectionString = Settings.Default.ConnectionSql;
             eventLogZalleBex.WriteEntry("Conexión   " + DateTime.Now.ToString() + ".. " + MaskPassword(ConnectionString), EventLogEntryType.Information, 1);
 
             if (!UtilsSql.CreateDatabase(ConnectionString, "Sensors"))
@@ -232,7 +230,6 @@ namespace ZalleBex
                         foreach (var item in lista)
                         {
                             ID += 1;
-                            clave = clave;
                             values += string.Format("'{0}' , '{1}' , '{2}' )", ID, SqlText(disp.device_id), SqlText(item));
                              queries.Add(new Queries
                             {
