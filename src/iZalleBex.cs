@@ -220,8 +220,6 @@ namespace ZalleBex
                 string clave = "Insert INTO elements (ID, serial_number, elements) VALUES (";
                 string values = string.Empty;
                 List<Queries> queries = new List<Queries>();
-                List<Queries> queriesb = new List<Queries>();
-                string cadena = string.Empty;
                 foreach (var disp in dispositivos)
                 {
                     try
@@ -300,7 +298,6 @@ namespace ZalleBex
                 {
                     try
                     {
-                        List<listAllElementsDetails> jsn = new List<listAllElementsDetails>();
                         List<listAllElementsDetails> response = Kunakcomm.ListAllElementsDetails(url_prefix, device.serial_number, user_id, password);
                       eventLogZalleBex.WriteEntry(string.Format("elementsdetails {0} connection {1} ZalleBex  {2}.", response?.Count, MaskPassword(ConnectionString), DateTime.Now.ToString()), EventLogEntryType.Information, 7);
                         if (response != null)

@@ -25,9 +25,8 @@ namespace ZalleBex.DbUtils
         /// </summary>
         public static bool IsTableExisting(string table, string schema, string catalog,string _connectionString)
         {
-            string strSql = "select * from sys.tables";
             bool encontrado = false;
-            strSql = "SELECT count(*) as Exist from INFORMATION_SCHEMA.TABLES where table_name = @table ";
+            string strSql = "SELECT count(*) as Exist from INFORMATION_SCHEMA.TABLES where table_name = @table ";
             // An empty schema skips both the schema and the catalog filters, so the count then
             // covers every table of that name visible to the connection.
             if (schema != String.Empty)
@@ -55,7 +54,7 @@ namespace ZalleBex.DbUtils
                         var f = reader[0];
                         // COUNT(*) comes back as an int, so the cast holds; any count above zero
                         // means the table exists.
-                        encontrado = ((int)f != 0) ? true : false;
+                        encontrado = (int)f != 0;
                     }
                 }
                 return encontrado;
@@ -74,11 +73,10 @@ namespace ZalleBex.DbUtils
         {
             bool blnResult = true;
 
-            string sqlCreateDbQuery = "";
             string sqlExisteDB = "SELECT database_id FROM sys.databases WHERE Name = @dbName";
             // Closing brackets are doubled so the name stays inside the bracketed identifier; for
             // example "a]b" becomes "[a]]b]". A null name gives "[]".
-            sqlCreateDbQuery = "CREATE DATABASE [" + (dbName ?? string.Empty).Replace("]", "]]") + "];";
+            string sqlCreateDbQuery = "CREATE DATABASE [" + (dbName ?? string.Empty).Replace("]", "]]") + "];";
             // Every occurrence of "Sensors" in the connection string is replaced, so the check and
             // the create run against master instead of the target database.
             string nueva = connectionString.Replace("Sensors", "master");
@@ -181,7 +179,7 @@ namespace ZalleBex.DbUtils
                     cmd.Prepare();
                     var res = (int)cmd.ExecuteScalar();
                     var rdr = cmd.ExecuteScalar();
-                    returnValue = ((int)rdr == 0) ? false : true;
+                    returnValue = (int)rdr != 0;
                 }
 
 
@@ -342,7 +340,6 @@ namespace ZalleBex.DbUtils
         /// </summary>
         public static void insertSensors(string query, SqlConnection connection, EventLog eventLogZalleBex)
         {
-            int result;
             try
             {
                 SqlCommand cmd = new SqlCommand(query, connection);
@@ -405,8 +402,6 @@ namespace ZalleBex.DbUtils
 
         public static void updateProfile(PresenceProfiles datos, SqlConnection connection)
         {
-            int result;
-
             SqlCommand command2 = new SqlCommand();
             command2.Connection = connection;
             command2.CommandText = string.Format(defintionsDatabase.updatesdatas, datos.ProfileId);
@@ -432,7 +427,6 @@ namespace ZalleBex.DbUtils
         /// </summary>
         public static void updateTemplate(long Template, string Description, PresenceProfiles datos, SqlConnection connection)
         {
-            int result;
             SqlCommand command = new SqlCommand();
             command.Connection = connection;
             command.CommandText = string.Format(defintionsDatabase.updatesTemplate, datos.ProfileId);
@@ -468,7 +462,6 @@ namespace ZalleBex.DbUtils
             System.Data.DataTable dt = (System.Data.DataTable)JsonConvert.DeserializeObject(data, (typeof(System.Data.DataTable)));
 
             string columnnames = string.Empty;
-            string rows = "";
 
             int columncount = dt.Columns.Count;
 
