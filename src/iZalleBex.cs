@@ -336,8 +336,8 @@ namespace ZalleBex
                     }
                 }
                 SqlConnection Conn = new SqlConnection(ConnectionString);
-                string respuest = string.Empty;
-                string q="";
+                string updateQuery = string.Empty;
+                string insertQuery="";
                 int i = 0;
                 while (i < queries.Count)
                 {
@@ -345,20 +345,20 @@ namespace ZalleBex
                     {
                         if (Conn.State == ConnectionState.Closed)
                                 Conn.Open();
-                        q =queries[i].fields + queries[i].values;
-                        respuest = queriesb[i].fields + queriesb[i].values; 
-                        int result =UtilsSql.updateSensors(respuest, Conn);
-                     eventLogZalleBex.WriteEntry(string.Format("elementsdetails update {0} respuesta {1} ZalleBex  {2}.. ", result, respuest, DateTime.Now.ToString()), EventLogEntryType.Information, 7);
-                        respuest = string.Empty;
+                        insertQuery =queries[i].fields + queries[i].values;
+                        updateQuery = queriesb[i].fields + queriesb[i].values; 
+                        int result =UtilsSql.updateSensors(updateQuery, Conn);
+                     eventLogZalleBex.WriteEntry(string.Format("elementsdetails update {0} respuesta {1} ZalleBex  {2}.. ", result, updateQuery, DateTime.Now.ToString()), EventLogEntryType.Information, 7);
+                        updateQuery = string.Empty;
                         // 0 rows updated means there is no existing row for this tag, so it is
                         // inserted. -1 is also treated as "not updated".
                         if (result == 0 || result == -1)
 
                         {
-                            eventLogZalleBex.WriteEntry("elementsdetails insert Query " + q + " ZalleBex  " + DateTime.Now.ToString() + ".. ", EventLogEntryType.Information, 7);
-                            UtilsSql.insertSensors(q, Conn, eventLogZalleBex);
+                            eventLogZalleBex.WriteEntry("elementsdetails insert Query " + insertQuery + " ZalleBex  " + DateTime.Now.ToString() + ".. ", EventLogEntryType.Information, 7);
+                            UtilsSql.insertSensors(insertQuery, Conn, eventLogZalleBex);
                         }
-                        q = string.Empty;
+                        insertQuery = string.Empty;
                     }
                     catch (Exception ex)
                     {
