@@ -128,7 +128,7 @@ namespace ZalleBex.Tests
         public void UseDatabaseServer(int port)
         {
             ConnectionString = "Data Source=127.0.0.1," + port + ";Initial Catalog=Sensors;User ID=zallebex;Password=" + SqlPassword + ";Connect Timeout=5";
-            Settings["ConnectionSql"] = ConnectionString;
+            ConnectionSql = ConnectionString;
         }
 
         /// <summary>
